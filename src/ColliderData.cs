@@ -30,7 +30,7 @@ public class ColliderData : MonoBehaviour {
 
 		for(int i=0;i<m_tweenlist.Count;i++)
 		{
-			m_tweenlist[i].ResetBeginning();
+			m_tweenlist[i].ResetToBeginning();
 			m_tweenlist[i].PlayForward();
 		}
 	}

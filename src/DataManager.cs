@@ -9,6 +9,15 @@ public struct STRUCT_EVENTDATA
 	public int Event_Count;
 }
 
+public struct STRUCT_UNITDATA
+{
+	public string obj;
+	public int Price;
+	public float Speed;
+	public string hitObj;
+	public string deathObj;
+}
+
 public class DataManager : MonoBehaviour
 {
 

@@ -324,7 +324,9 @@ public class GPSManager : MonoBehaviour {
         }
         else if( nextStar != 0)
         {
-            UpdateStar(nextStar);
+            int star = nextStar;
+            nextStar = 0;
+            UpdateStar(star);
         }
 
         SaveDataManager.SaveDataFile(SaveDataManager.m_UnitData);

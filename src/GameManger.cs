@@ -415,6 +415,8 @@ public class GameManger : MonoBehaviour
 
         if (GoogleMobileAd.IsRewardedVideoReady == true)
         {
+            m_RelayCheck.SetActive(true);
+            m_RelayTime = Time.time + m_RelayTimeCool;
         }
 
         int nlinestep = (int)m_BitBlockHeight;
@@ -612,9 +614,13 @@ public class GameManger : MonoBehaviour
 
     void ShowDeveloper()
     {
+        m_DeveloperInfo.SetActive(true);
+        m_DeveloperPage.SetActive(true);
+        DeveloperPage.Instance().OpenPage();
     }
     public void CloseDeveloper()
     {
+        m_DeveloperPage.SetActive(false);
     }
 
     public void ChangeStage(int stage)
@@ -625,6 +631,10 @@ public class GameManger : MonoBehaviour
 
     void SetCurLine()
     {
+        // The first ring not yet passed: ring n stands at -LINST_DIST * n and is passed once the
+        // unit is below it.
+        Global.Instance.CurStepIndex = (int)Mathf.Ceil(-m_RemovePosY / LINST_DIST);
+        m_DeveloperCurStage.text = Global.Instance.CurStepIndex.ToString();
     }
 
     public void ResetLine(int line, int group)
@@ -983,6 +993,7 @@ public class GameManger : MonoBehaviour
         m_ArrivalListPosY = 0.0f;
         m_AddListPosY = 0.0f;
         m_RemovePosY = 0.0f;
+        SetCurLine();
 
         // Rings sit at 0, -7, -14, and so on. With 5 lines the finish ring is at -35.
         m_LastLine = -LINST_DIST * m_StageLineCount;
@@ -1367,6 +1378,8 @@ public class GameManger : MonoBehaviour
             if(m_StageLineCount != m_LineCount || (m_StageLineCount == m_LineCount && LoadMapData.Instance().m_BlockMap[m_LineCount].nBlock[0] == 100))
                 data = LoadMapData.Instance().m_BlockMap[m_LineCount].nBlock;
         }
+        // In map save mode the ring is recorded under its line, as the map editor does.
+        LoadMapData.Instance().SaveMapData(Global.Instance.ResetLineIdx >= 0 ? Global.Instance.ResetLineIdx : m_LineCount, data);
 
         for (int i = 0; i < 10; i++)
         {

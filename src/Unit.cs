@@ -94,7 +94,7 @@ public class Unit : MonoBehaviour
         m_rigidbody.velocity = new Vector3(0f, 17.5f, 0f);
 
         m_TweenScle.enabled = true;
-        m_TweenScle.ResetBeginning();
+        m_TweenScle.ResetToBeginning();
         m_TweenScle.PlayForward();
 
         // Squashes the unit flat. The tween restarted above scales it back.
