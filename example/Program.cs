@@ -44,7 +44,7 @@ public static class Program
     }
 
     // The unit stands on the +z side of the tower: a falling rigidbody lands on the enabled collider
-    // that it crosses, of the block that faces +z (world y rotation 0, within 18 degrees).
+    // of a ring's block that it crosses, in the slot that faces +z (world y rotation 0, within 18 degrees).
     static void Contact(Rigidbody body, Vector3 from)
     {
         Vector3 to = body.transform.position;
@@ -53,6 +53,7 @@ public static class Program
         {
             float y = c.transform.position.y, yaw = (c.transform.eulerAngles.y + 18f) % 360f;
             if (c.enabled && c.gameObject.activeInHierarchy && from.y >= y && to.y < y && yaw < 36f
+                && c.transform.parent != null && c.transform.parent.parent != null && c.transform.parent.parent.GetComponent<LineData>() != null
                 && (hit == null || y > hit.transform.position.y))
                 hit = c;
         }

@@ -166,10 +166,6 @@ static class Scene
 
         // Game over, with the offer to continue, and the clear result.
         gm.m_GameOver = Obj("m_GameOver", ui, false);
-        gm.m_GameOver.AddComponent<ColliderData>();
-        TweenScale popup = gm.m_GameOver.AddComponent<TweenScale>();
-        popup.from = new Vector3(0.5f, 0.5f, 0.5f);
-        popup.duration = 0.2f;
         gm.m_CompletedLabel = Label("m_CompletedLabel", gm.m_GameOver);
         gm.m_RelayCheck = Button("m_RelayCheck", gm.m_GameOver);
         gm.m_RelayColl = Add<UISprite>("m_RelayColl", gm.m_RelayCheck);
@@ -192,6 +188,12 @@ static class Scene
         option._NoAdsLabelOS = Label("_NoAdsLabelOS", gm.m_OptionPopupIOS);
         option.NoAdsPopup = Obj("NoAdsPopup", ui, false);
         option.NoAdsMsg = Label("NoAdsMsg", option.NoAdsPopup);
+        option.NoAdsPopup.AddComponent<ColliderData>();
+        TweenScale popup = option.NoAdsPopup.AddComponent<TweenScale>();
+        popup.from = new Vector3(0.5f, 0.5f, 0.5f);
+        popup.duration = 0.2f;
+        Button("BuyButton", option.NoAdsPopup);
+        Button("CancelButton", option.NoAdsPopup);
         option.m_Loading = Obj("m_Loading", ui, false);
         option.m_LoadingText = Label("m_LoadingText", option.m_Loading);
         option.m_LoadingCircle = Add<UISprite>("m_LoadingCircle", option.m_Loading).gameObject;

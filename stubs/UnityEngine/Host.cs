@@ -90,7 +90,7 @@ namespace UnityEngine
                             yield return t;
         }
 
-        /// <summary>Runs an action at the start of the next frame (how the plug-ins deliver their callbacks).</summary>
+        /// <summary>Runs an action in the next frame, before Update (how the plug-ins deliver their callbacks).</summary>
         public static void Later(Action action) { s_Later.Add(action); }
 
         public static void KeyDown(KeyCode key) { Input.s_Keys.Add(key); }
@@ -108,11 +108,6 @@ namespace UnityEngine
             s_Frame++;
             Time.deltaTime = Time.timeScale / 60f;
             Time.time += Time.deltaTime;
-
-            Action[] later = s_Later.ToArray();
-            s_Later.Clear();
-            foreach (Action a in later)
-                Safe(a);
 
             foreach (Rigidbody rb in All<Rigidbody>().ToList())
             {
@@ -133,6 +128,10 @@ namespace UnityEngine
                     Safe(() => Call(mb, "Start"));
                 }
             }
+            Action[] later = s_Later.ToArray();
+            s_Later.Clear();
+            foreach (Action a in later)
+                Safe(a);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Live && mb.m_Started && mb.Alive)
                     Safe(() => Call(mb, "Update"));
