@@ -169,7 +169,7 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
 
         /// <summary>The maximum is included.</summary>
-        public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
+        public static float Range(float min, float max) { return min + s_Random.Next(1 << 24) / (float)((1 << 24) - 1) * (max - min); }
 
         public static int RandomRange(int min, int max) { return Range(min, max); }
 
