@@ -292,6 +292,8 @@ public class JobTests
         game.Run("send MapEditManager SaveFile");
         Assert.True(File.Exists(Path.Combine(game.Data, "Map", "JumpMap_5.txt")));
         Assert.Contains("m_curLine \"3\"", game.Run("mouse down 100\nframes 1\nmouse move 400\nframes 1\nmouse up\nshow"));
+        game.Run("drag MapEditManager 72");
+        Assert.Equal(-36f, game.Component("m_TransPillar", "UnityEngine.Transform").localEulerAngles.y);
         game.Run("key Escape\nframes 30\nkey Escape\nframes 30");
         Assert.Equal(2, Directory.GetFiles(Path.Combine(game.Data, "Map"), "JumpMap_26*").Length);
     }

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !(o is null) && o.Alive; }
 
-        public static Object Instantiate(Object original) { return Host.Clone((GameObject)original); }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject copy = Host.Clone((GameObject)original);
@@ -224,7 +222,7 @@ namespace UnityEngine
             set { m_Rotation = value; m_Euler = value.eulerAngles; }
         }
 
-        public Quaternion rotation
+        internal Quaternion rotation
         {
             get { return m_Parent == null ? m_Rotation : m_Parent.rotation * m_Rotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
