@@ -117,7 +117,7 @@ namespace UnityEngine
                 Vector3 from = rb.transform.position;
                 rb.transform.position = from + rb.velocity * Time.deltaTime;
                 if (Moved != null)
-                    Moved(rb, from);
+                    Safe(() => Moved(rb, from));
             }
 
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
