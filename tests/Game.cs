@@ -119,7 +119,8 @@ sealed class Game
         File.WriteAllText(Path.Combine(Data, "Map", "JumpMap_" + stage + ".txt"), JsonConvert.SerializeObject(map), System.Text.Encoding.Unicode);
     }
 
-    public static int[] Row(params int[] blocks) { return blocks; }
+    /// <summary>How many printed lines hold the text.</summary>
+    public static int Count(string text, string part) { return text.Split('\n').Count(l => l.Contains(part)); }
 
     /// <summary>A ring with one gap, in slot 0, or none.</summary>
     public static int[] Ring(bool gap, int fill = 1)

@@ -5,8 +5,6 @@ using Xunit;
 /// <summary>One short test a job of ../shared/jobs.md, through the example's scene and a player's input.</summary>
 public class JobTests
 {
-    static int Count(string text, string part) { return text.Split('\n').Count(l => l.Contains(part)); }
-
     [Fact]
     public void StartLoadsTheSaveAndShowsTheHighestStage()
     {
@@ -32,7 +30,7 @@ public class JobTests
         string shown = game.Run("show m_GamePlayScene");
         // 1+..+6 for the passed rings, 6 for the smash, 1 for the smashed ring: 28 of 30.
         Assert.Contains("m_GamePlayPointBar value 0.93", shown);
-        Assert.Equal(2, Count(shown, "Star sprite star"));
+        Assert.Equal(2, Game.Count(shown, "Star sprite star"));
         Assert.DoesNotContain("ReadyLabel", game.Run("show"));
     }
 
@@ -259,7 +257,7 @@ public class JobTests
         File.WriteAllText(Path.Combine(game.Data, "PlayerPrefs.json"), "{\"Ints\":{\"GamePlay\":2}}");
         game.Start();
         string list = game.Run(Game.BOOT + "\nshow m_GameListPage");
-        Assert.Equal(4, Count(list, "m_NameLabel"));
+        Assert.Equal(4, Game.Count(list, "m_NameLabel"));
         Assert.DoesNotContain("Tower Drop", list);
         Assert.Contains("OpenURL market://details?id=kr.co.obmenex.stageblock", game.Run("send GamelistItem(Clone) OnClick"));
         Assert.Contains("m_CurStageLabel \"STAGE 1\"", game.Run("send ObmenexGames GameStart\nframes 2\nshow"));

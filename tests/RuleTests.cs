@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
 public class RuleTests
 {
-    static int Count(string text, string part) { return text.Split('\n').Count(l => l.Contains(part)); }
-
     static dynamic Invoke(object target, string method, params object[] args)
     {
         return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
@@ -215,9 +213,9 @@ public class RuleTests
         game.Start();
         game.Run(Game.BOOT + "\nsend OptionScene GoogleLoginOut\nframes 3");
         string sent = game.Run("send GPSManager UpdateStar 12\nsend GPSManager UpdateStar 14\nsend GPSManager UpdateStar 15\nframes 30");
-        Assert.Equal(1, Count(sent, "YOUR_LEADERBOARD_ID 12"));
-        Assert.Equal(0, Count(sent, "YOUR_LEADERBOARD_ID 14"));
-        Assert.Equal(1, Count(sent, "YOUR_LEADERBOARD_ID 15"));
+        Assert.Equal(1, Game.Count(sent, "YOUR_LEADERBOARD_ID 12"));
+        Assert.Equal(0, Game.Count(sent, "YOUR_LEADERBOARD_ID 14"));
+        Assert.Equal(1, Game.Count(sent, "YOUR_LEADERBOARD_ID 15"));
     }
 
     [Fact]
