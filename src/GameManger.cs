@@ -1372,8 +1372,9 @@ public class GameManger : MonoBehaviour
         Color cc = Color.white;
 
         // A hand-made ring from the stage map overrides the random layout. On the last line it is
-        // only used if it is itself a finish ring (first block 100).
-        if (LoadMapData.Instance().m_BlockMap.ContainsKey(m_LineCount))
+        // only used if it is itself a finish ring (first block 100). A reset keeps its own ring, as
+        // ResetLine has removed the line from the working copy.
+        if (Global.Instance.ResetLineIdx < 0 && LoadMapData.Instance().m_BlockMap.ContainsKey(m_LineCount))
         {
             if(m_StageLineCount != m_LineCount || (m_StageLineCount == m_LineCount && LoadMapData.Instance().m_BlockMap[m_LineCount].nBlock[0] == 100))
                 data = LoadMapData.Instance().m_BlockMap[m_LineCount].nBlock;

@@ -267,16 +267,16 @@ public class JobTests
     public void DeveloperPageRebuildsALineAndSavesTheMap()
     {
         Game game = new Game();
+        game.Map(1, 16, i => Game.Ring(true, i == 0 ? 1 : 41));
         game.Start();
         string page = game.Run(Game.BOOT + "\nsend GameManger ShowDeveloper\nshow m_DeveloperInfo\nshow m_DeveloperPage");
         Assert.Contains("m_DeveloperCurStage \"0\"", page);
-        Assert.Contains("_text \"File Not Exist\"", page);
+        Assert.Contains("_text \"File Exist\"", page);
         Assert.Contains("_SaveText \"SaveMode Off\"", game.Run("send m_DeveloperPage SaveStart\nframes 2\nshow m_DeveloperPage"));
-        game.Run("type _groupInput 7\nsend m_DeveloperPage ResetNext\nframes 2\nsend m_DeveloperPage SaveFile");
+        game.Run("type _groupInput 0\nsend m_DeveloperPage ResetNext\nframes 2\nsend m_DeveloperPage SaveFile");
         Assert.Equal("", game.Run("show m_DeveloperPage"));
         string map = File.ReadAllText(Path.Combine(game.Data, "Map", "JumpMap_1.txt"), System.Text.Encoding.Unicode);
-        Assert.Matches("\"1\":\\{\"nBlock\":\\[[^\\]]*(31|32|41)", map);
-        Assert.Contains("_text \"File Exist\"", game.Run("send GameManger ShowDeveloper\nshow m_DeveloperPage"));
+        Assert.Matches("\"1\":\\{\"nBlock\":\\[[01,]*\\]", map);
     }
 
     [Fact]
