@@ -64,12 +64,12 @@ public static class Program
         body.gameObject.SendMessage("OnCollisionEnter", new Collision(hit.gameObject, point));
     }
 
-    /// <summary>An object's name (the first active one, else the first) or a path a/b.</summary>
+    /// <summary>An object's name (the first active one, else the first), NAME#N (the Nth of that name in the order made) or a path a/b.</summary>
     static GameObject Find(string path)
     {
-        string[] names = path.Split('/');
-        List<GameObject> all = Host.All<Transform>().Select(t => t.gameObject).Where(g => g.name == names[0]).ToList();
-        GameObject go = all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
+        string[] names = path.Split('/'), first = names[0].Split('#');
+        List<GameObject> all = Host.All<Transform>().Select(t => t.gameObject).Where(g => g.name == first[0]).ToList();
+        GameObject go = first.Length > 1 ? all.ElementAtOrDefault(int.Parse(first[1]) - 1) : all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
         for (int i = 1; i < names.Length && go != null; i++)
         {
             Transform t = go.transform;
@@ -86,6 +86,8 @@ public static class Program
             return Find(arg);
         if (type == typeof(Transform))
             return Find(arg).transform;
+        if (type.IsEnum)
+            return Enum.Parse(type, arg);
         return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }
 
@@ -107,6 +109,9 @@ public static class Program
                     break;
                 case "send":
                     Send(Find(words[1]), words[2], words.Skip(3).ToArray());
+                    break;
+                case "set":
+                    Set(Find(words[1]), words[2], words[3]);
                     break;
                 case "drag":
                     Find(words[1]).SendMessage("OnDrag", new Vector2(float.Parse(words[2]), words.Length > 3 ? float.Parse(words[3]) : 0f));
@@ -136,6 +141,10 @@ public static class Program
         {
             Console.WriteLine("error: " + e.Message);
         }
+        catch (Exception e)
+        {
+            Host.Print(e);
+        }
         return true;
     }
 
@@ -156,6 +165,15 @@ public static class Program
         }
         if (!found)
             Console.WriteLine("no " + method + " on " + go.name);
+    }
+
+    // What the editor's inspector does: sets a public field of a component of the object.
+    static void Set(GameObject go, string field, string value)
+    {
+        Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetField(field) != null);
+        if (c == null)
+            throw new ArgumentException("no field " + field + " on " + go.name);
+        c.GetType().GetField(field).SetValue(c, Convert(value, c.GetType().GetField(field).FieldType));
     }
 
     // One line for each active object that has a label, a sprite or a slider.

@@ -126,15 +126,15 @@ public class UnitListScene : MonoBehaviour
 
     void Update()
     {
-        // The first time the carousel centres on something other than the saved unit, it is moved
-        // to that unit once. After that m_isInit stays false.
+        // The first time the carousel centres on something, it is moved to the saved unit unless it
+        // is already there. After that m_isInit stays false.
         if (m_isInit)
         {
             if (m_CenteronChild.centeredObject != null)
             {
+                m_isInit = false;
                 if (!m_CenteronChild.centeredObject.name.Equals(m_tsStart.name))
                 {
-                    m_isInit = false;
                     m_CenteronChild.CenterOn(m_tsStart );
                 }
             }

@@ -97,18 +97,24 @@ public class JobTests
     public void StageSelectListsStagesAndStartsAnOpenOne()
     {
         Game game = new Game();
+        UnitData data = new UnitData();
+        data.m_Stage[1] = 2;
+        data.m_Stage[2] = 0;
+        data.m_MaxStage = 2;
+        data.m_SaveStar = 2;
+        game.Save(data);
         game.Start();
         game.Run(Game.BOOT + "\nsend StageStartManager ShowStageitem");
         var items = game.All("StageItem");
         Assert.Equal(400, items.Count);
-        string first = game.Run("show m_AllStarCount\nshow StageItem(Clone)");
-        Assert.Contains("m_AllStarCount \"0 / 0\"", first);
+        string first = game.Run("show m_AllStarCount\nshow StageItem(Clone)#2");
+        Assert.Contains("m_AllStarCount \"0 / 2\"", first);
         Assert.Contains("m_StageOn sprite stage_open", first);
         Assert.Contains("m_SfxNextObj sprite next", first);
-        Assert.True(items[1].m_StageOff.activeSelf);
-        game.Run("send StageItem(Clone) OnClick");
+        Assert.True(items[2].m_StageOff.activeSelf);
+        game.Run("send StageItem(Clone)#2 OnClick");
         Assert.Equal("", game.Run("show m_StageItemPage"));
-        Assert.Contains("m_CurStageLabel \"STAGE 1\"", game.Run("frames 2\nshow m_CurStage"));
+        Assert.Contains("m_CurStageLabel \"STAGE 2\"", game.Run("frames 2\nshow m_CurStage"));
     }
 
     [Fact]
@@ -121,14 +127,14 @@ public class JobTests
         game.Start();
         game.Run(Game.BOOT + "\nsend GameManger GoUnitList\nframes 2");
         string centre = "send m_ItemRoot CenterOn m_UnitList/m_ItemRoot/9\nframes 2\n";
-        string shop = game.Run(centre + centre + "show m_UnitList");
+        string shop = game.Run(centre + "show m_UnitList");
         Assert.Contains("m_NameLabel \"Pig\"", shop);
         Assert.Contains("m_PriceLabel \"150\"", shop);
         Assert.Contains("Google Play game saved", game.Run("send m_UnitList BuyUnit\nframes 5"));
         Assert.Contains("m_UnitName \"Pig\"", game.Run("show m_NewUnit"));
         Assert.Equal(10, game.Saved().m_Gold);
         Assert.Contains(9, game.Saved().m_Unit);
-        game.Run("key Escape\nframes 2\n" + centre + centre + "send m_UnitList/m_ItemRoot/9 OnClick\nframes 2");
+        game.Run("key Escape\nframes 2\n" + centre + "send m_UnitList/m_ItemRoot/9 OnClick\nframes 2");
         Assert.Equal("0:Runing", game.Component("m_UnitList/m_ItemRoot/9/Pig(Clone)/body", "Spine.Unity.SkeletonAnimation").state.ToString());
         game.Run("send m_UnitList CloseUnitList\nframes 2");
         Assert.Equal(9, game.Saved().m_SelectUnit);

@@ -146,9 +146,8 @@ public class RuleTests
             : i == 6 ? new[] { 1, 1, 1, 1, 1, 2, 1, 1, 1, 1 } : Game.Ring(false));
         game.Start("mapedit");
         Assert.Contains("Load => 4,_7,", game.Run("send MapEditManager Load 1\nframes 1"));
-        dynamic tile = game.All("EditTileData").First(t => Game.Field(t, "m_line") == 7 && Game.Field(t, "m_index") == 0);
-        tile.GetType().GetField("TileData").SetValue(tile, Enum.ToObject(tile.GetType().GetField("TileData").FieldType, 12));
-        Assert.Contains("GetLineData => 12,1,1,", game.Run("frames 1\nsend MapEditManager GetLineData 7"));
+        // Lines 0 to 6 hold 64 tiles, so the 65th is line 7's first.
+        Assert.Contains("GetLineData => 12,1,1,", game.Run("set EditTile(Clone)#65 TileData Block_12\nframes 1\nsend MapEditManager GetLineData 7"));
         Assert.Contains("ResetLine => _", game.Run("send MapEditManager ResetLine 0 0"));
     }
 
@@ -176,17 +175,14 @@ public class RuleTests
     {
         Game game = new Game();
         game.Start();
-        string centre = "send m_ItemRoot CenterOn m_UnitList/m_ItemRoot/2\nframes 2\n";
-        game.Run(Game.BOOT + "\nsend GameManger GoUnitList\nframes 2\n" + centre + centre);
+        game.Run(Game.BOOT + "\nsend GameManger GoUnitList\nframes 2\nsend m_ItemRoot CenterOn m_UnitList/m_ItemRoot/2\nframes 2");
         string buy = game.Run("send m_UnitList BuyUnit\nframes 2\nshow m_UnitList");
         Assert.Contains("m_UnitCountLabel \"1/16\"", buy);
         Assert.DoesNotContain("game saved", buy);
         Assert.Contains("m_PriceLabel \"5\" RGBA(1.000, 0.000, 0.000, 1.000)", buy);
 
         game.Run("send GameManger CloseUnitList\nsend StageStartManager ShowStageitem");
-        dynamic locked = game.All("StageItem")[1];
-        game.Call("UnityEngine.Host", "Call", locked, "OnClick", new object[0]);
-        Assert.Contains("m_AllStarCount", game.Run("show m_StageItemPage"));
+        Assert.Contains("m_AllStarCount", game.Run("send StageItem(Clone)#2 OnClick\nshow m_StageItemPage"));
         Assert.Equal(1, game.Static("Global", "Instance").m_SelectStage);
     }
 

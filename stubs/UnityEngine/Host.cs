@@ -331,9 +331,12 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Console.WriteLine("Exception " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+                Print(e);
             }
         }
+
+        /// <summary>Prints an exception as the engine's log does.</summary>
+        public static void Print(Exception e) { Console.WriteLine("Exception " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 
         /// <summary>Instantiates a whole hierarchy, with the references inside it pointing to the copy.</summary>
         internal static GameObject Clone(GameObject original)
