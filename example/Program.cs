@@ -170,10 +170,15 @@ public static class Program
     // What the editor's inspector does: sets a public field of a component of the object.
     static void Set(GameObject go, string field, string value)
     {
-        Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetField(field) != null);
-        if (c == null)
-            throw new ArgumentException("no field " + field + " on " + go.name);
-        c.GetType().GetField(field).SetValue(c, Convert(value, c.GetType().GetField(field).FieldType));
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            FieldInfo f = c.GetType().GetField(field);
+            if (f == null)
+                continue;
+            f.SetValue(c, Convert(value, f.FieldType));
+            return;
+        }
+        throw new ArgumentException("no field " + field + " on " + go.name);
     }
 
     // One line for each active object that has a label, a sprite or a slider.
