@@ -563,16 +563,22 @@ public class FN : MonoBehaviour
 		FN.Log("SaveTable Path : " + path);
 
 		FileStream file = new FileStream(path, FileMode.Create, FileAccess.Write);
-		file.Seek(0, SeekOrigin.Begin);
-		if (byteData.Length == 0)
+		try
 		{
-			FN.Log("BYTE DATA is Zero filename = " + filename);
-		}
+			file.Seek(0, SeekOrigin.Begin);
+			if (byteData.Length == 0)
+			{
+				FN.Log("BYTE DATA is Zero filename = " + filename);
+			}
 
-		file.Write(byteData, 0, byteData.Length);
-		file.Flush();
-		file.Close();
-		file.Dispose();
+			file.Write(byteData, 0, byteData.Length);
+			file.Flush();
+		}
+		finally
+		{
+			file.Close();
+			file.Dispose();
+		}
 		file = null;
 		FN.Log("Table = " + filename + " saved!");
 	}

@@ -16,7 +16,8 @@ public class UnitData
     public int m_MaxScore;
     public int m_Gold;
 
-    [JsonProperty]
+    // Replace: the constructor's unit 1 is not kept in front of the saved list.
+    [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
     public List<int> m_Unit;
     [JsonProperty]
     public int m_SelectUnit;
@@ -125,7 +126,7 @@ public class SaveDataManager : MonoBehaviour
         }
 
         string savejsonstring = LoadDataFile(globalPath);
-        // A missing file and a checksum mismatch both come back empty, so a damaged save is
+        // A missing or short file and a checksum mismatch all come back empty, so a damaged save is
         // treated as a first play and replaced.
         if (savejsonstring.Equals(string.Empty))
         {
@@ -139,9 +140,9 @@ public class SaveDataManager : MonoBehaviour
 
             // Each block below applies to every save at or under its version, so a version 1 save
             // passes through all of them in order.
-            if (!m_isFirstPlay && 1 < m_UnitData.m_Version)
+            if (!m_isFirstPlay && 1 < m_UnitData.m_Version && m_UnitData.m_Version < m_Version)
             {
-                m_UnitData.m_Unit.Add(15);
+                m_UnitData.AddUnit(15);
             }
 
             if (m_UnitData.m_Version <= 1)
@@ -159,7 +160,7 @@ public class SaveDataManager : MonoBehaviour
             }
             if (m_UnitData.m_Version <= 3)
             {
-                m_UnitData.m_Unit.Add(1);
+                m_UnitData.AddUnit(1);
                 m_UnitData.m_SelectUnit = 1;
 
                 // Resets stars for stages 0 through m_MaxStage to 0 while keeping them unlocked;
@@ -301,7 +302,7 @@ public class SaveDataManager : MonoBehaviour
 
     public UnitData BinaryDeserialize(string filePath)
     {
-        FileStream fileStream = new FileStream(filePath, FileMode.Open);
+        using FileStream fileStream = new FileStream(filePath, FileMode.Open);
         StreamReader reader = new StreamReader(fileStream, Encoding.Unicode);
 
         UnitData loadedData = JsonConvert.DeserializeObject<UnitData>(reader.ReadToEnd());
@@ -314,10 +315,10 @@ public class SaveDataManager : MonoBehaviour
     public string LoadDataFile(string finePath)
     {
         FileInfo fileinfo = new FileInfo(finePath);
-        if (!fileinfo.Exists)
+        if (!fileinfo.Exists || fileinfo.Length < 16)
             return string.Empty;
 
-        FileStream datafile = new FileStream(finePath, FileMode.Open, FileAccess.Read);
+        using FileStream datafile = new FileStream(finePath, FileMode.Open, FileAccess.Read);
         if (datafile == null)
             return string.Empty;
 
@@ -330,7 +331,6 @@ public class SaveDataManager : MonoBehaviour
         long randomnumtemp = br.ReadInt32();
         randomnumtemp = br.ReadInt32();
 
-        // A file shorter than 16 bytes makes this length negative.
         byte[] datastring = new byte[fileinfo.Length - 16];
 
         br.Read(datastring, 0, (int)fileinfo.Length - 16);
@@ -399,7 +399,7 @@ public class SaveDataManager : MonoBehaviour
 
         // 바이너리형태로 파일에 기록
         BinaryWriter bw;
-        FileStream fs = new FileStream(strSaveDataPath, FileMode.Create);
+        using FileStream fs = new FileStream(strSaveDataPath, FileMode.Create);
         bw = new BinaryWriter(fs);
 
         bw.Write(checksum);                     // 8byte 저장

@@ -106,7 +106,7 @@ public class UserLogDataManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Replaces the in-memory log with the file contents. A missing file or a failed checksum
+    /// Replaces the in-memory log with the file contents. A missing or short file or a failed checksum
     /// leaves the log empty.
     /// </summary>
     public void LoadDataFile()
@@ -127,13 +127,12 @@ public class UserLogDataManager : MonoBehaviour
         }
 
         FileInfo info = new FileInfo(path);
-        if (!info.Exists)
+        if (!info.Exists || info.Length < sizeof(Int64)+sizeof(Int32)+sizeof(Int32))
         {
             return;
         }
 
-        FileStream fs;
-        fs = new FileStream(path,FileMode.Open,FileAccess.Read);
+        using FileStream fs = new FileStream(path,FileMode.Open,FileAccess.Read);
         if(fs == null)
             return;
 
@@ -217,8 +216,7 @@ public class UserLogDataManager : MonoBehaviour
             B[i] = (byte)tempInt;
         }
         
-        FileStream fs;
-        fs = new FileStream(path,FileMode.Create);
+        using FileStream fs = new FileStream(path,FileMode.Create);
         BinaryWriter writer = new BinaryWriter(fs);
         writer.Write(pakeRead);
 

@@ -324,6 +324,8 @@ public class JobTests
         byte[] file = File.ReadAllBytes(Path.Combine(game.Data, "Data.db"));
         Assert.DoesNotContain("m_Version", System.Text.Encoding.Unicode.GetString(file));
         Assert.Equal(1, game.Saved().m_MaxStage);
+        new Game(game.Data).Start();
+        Assert.Equal(new[] { 1 }, game.Saved().m_Unit);
     }
 
     [Fact]

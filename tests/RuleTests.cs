@@ -49,6 +49,12 @@ public class RuleTests
         damaged.Start();
         Assert.True(damaged.Static("SaveDataManager", "m_isFirstPlay"));
 
+        Game truncated = new Game();
+        File.WriteAllBytes(Path.Combine(truncated.Data, "Data.db"), new byte[10]);
+        File.WriteAllBytes(Path.Combine(truncated.Data, "LogData.db"), new byte[10]);
+        truncated.Start();
+        Assert.True(truncated.Static("SaveDataManager", "m_isFirstPlay"));
+
         Game tampered = new Game();
         UnitData data = new UnitData();
         data.m_Gold = 100;
