@@ -101,13 +101,15 @@ public class DeveloperPage : MonoBehaviour {
 
 	void ResetCur()
 	{
-		int number = int.Parse(_groupInput.value);
+		// An empty or non-numeric group draws one, as addList does for -1.
+		int number = int.TryParse(_groupInput.value, out number) ? number : -1;
 		GameManger.Instance().ResetLine (Global.Instance.CurStepIndex,number);
 	}
 
 	void ResetNext()
 	{
-		int number = int.Parse(_groupInput.value);
+		// An empty or non-numeric group draws one, as addList does for -1.
+		int number = int.TryParse(_groupInput.value, out number) ? number : -1;
 		GameManger.Instance().ResetLine (Global.Instance.CurStepIndex+1,number);
 	}
 

@@ -91,9 +91,9 @@ public class EditTileData : MonoBehaviour
 
         m_obj = FN.CreateGameObject(m_Trans, tile, Vector3.zero, Vector3.zero);
 
-        // Only lines already in the save map take the new code. The write goes to memory, and the
-        // file is saved separately.
-        if(m_Loadmap.m_SaveBlockMap.ContainsKey(m_line))
+        // Only a tile given its line by Init, on a line already in the save map, takes the new
+        // code. The write goes to memory, and the file is saved separately.
+        if(m_Loadmap != null && m_Loadmap.m_SaveBlockMap.ContainsKey(m_line))
         {
             m_Loadmap.m_SaveBlockMap[m_line].nBlock[m_index] = (int)m_SelectData;
             m_Loadmap.SaveMapData(m_line, m_Loadmap.m_SaveBlockMap[m_line].nBlock);    //데이터만 바로바로 갱신한다.(저장은 따로 관리)

@@ -294,12 +294,13 @@ public class GameManger : MonoBehaviour
     int m_AdsCount = 0;
     public void GameNextStart()
     {
-        GameReStart();
+        // Checked before the restart, which moves a cleared stage on to the next one.
         if (Global.Instance.m_SelectStage == 400)
         {
             Global.Instance.isClearStage = false;
             StageStartManager.Instance().ShowStageitem();
         }
+        GameReStart();
     }
 
     public void GameReStart()
@@ -643,7 +644,9 @@ public class GameManger : MonoBehaviour
         float zline = -LINST_DIST * line;
         if (m_PillarList.ContainsKey(zline))
         {
-            m_LineDataList.Remove(m_PillarList[zline].gameObject);
+            // The map is keyed by the ring's blocks, its children.
+            for (int i = 0; i < m_PillarList[zline].transform.childCount; i++)
+                m_LineDataList.Remove(m_PillarList[zline].transform.GetChild(i).gameObject);
 
             m_PillarList[zline].ResetLine();
             m_PillarList.Remove(zline);
@@ -1187,7 +1190,8 @@ public class GameManger : MonoBehaviour
         if (blockobj.name.Equals("mine"))
         {
             m_deathSount.Play();
-            linedata.DeathSfx(pos, blockobj);
+            if (linedata != null)
+                linedata.DeathSfx(pos, blockobj);
             StartCoroutine(GameOver());
         }
 
@@ -1433,10 +1437,10 @@ public class GameManger : MonoBehaviour
 
                 // Copies each material so that per-ring colour changes don't touch the shared
                 // prefab materials.
-                Material[] mats = new Material[render.materials.Length];
-                for (int m = 0; m < render.materials.Length; m++)
+                Material[] mats = new Material[render.sharedMaterials.Length];
+                for (int m = 0; m < render.sharedMaterials.Length; m++)
                 {
-                    mats[m] = new Material(render.materials[m]);
+                    mats[m] = new Material(render.sharedMaterials[m]);
                     linedata.AddMat(mats[m], c, cc);
                 }
                 render.materials = mats;

@@ -293,6 +293,7 @@ public class MapEditManager : MonoBehaviour
         }
 
         m_TransCamera.localPosition = new Vector3(0, -0.9960773f, 0);
+        m_curLineIndex = 1;
         m_curLine.text = m_curLineIndex.ToString();
         Time.timeScale = 1;
 
@@ -620,7 +621,9 @@ public class MapEditManager : MonoBehaviour
         float linePos = -LINST_DIST * line;
         if (m_PillarList.ContainsKey(linePos))
         {
-            m_LineDataList.Remove(m_PillarList[linePos].gameObject);
+            // The map is keyed by the line's blocks, its children.
+            for (int i = 0; i < m_PillarList[linePos].transform.childCount; i++)
+                m_LineDataList.Remove(m_PillarList[linePos].transform.GetChild(i).gameObject);
             m_PillarList[linePos].ResetLine();
             m_PillarList.Remove(linePos);
             if (m_Loadmap.m_SaveBlockMap.ContainsKey(line))
@@ -680,9 +683,9 @@ public class MapEditManager : MonoBehaviour
 
     void SetCurLine() // 이동후 맞추기
     {
-        float position = m_TransCamera.localPosition.y - 0.9960773f;
+        float position = m_TransCamera.localPosition.y + 0.9960773f;
         position = -position;
-        // Inverse of the PrevLine/NextLine formula. For y = -14.996, position is 15.992, 15.992/7
+        // Inverse of the PrevLine/NextLine formula. For y = -17.996, position is 17, 17/7
         // truncates to 2, giving line 3.
         m_curLineIndex = (int)(position / LINST_DIST) + 1;
         m_curLine.text = m_curLineIndex.ToString();
@@ -745,7 +748,7 @@ public class MapEditManager : MonoBehaviour
             // Twenty pixels of drag move the camera one unit, and it never goes above its base
             // position.
             float moveValue = pos.y + ((m_touchPosY - moveDirY) / 20.0f);
-            if (m_baseCam.y < pos.y)
+            if (m_baseCam.y < moveValue)
             {
                 moveValue = m_baseCam.y;
             }

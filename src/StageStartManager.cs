@@ -49,7 +49,7 @@ public class StageStartManager : MonoBehaviour
     {
         m_StageItemPage.SetActive(true);
 
-        string allstarcount = string.Format("{0} / {1}", SaveDataManager.m_UnitData.m_Gold ,SaveDataManager.m_UnitData.m_SaveStar);
+        string allstarcount = string.Format("{0} / {1}", SaveDataManager.m_UnitData.m_SaveStar, Global.MAX_STAGE * 3);
         m_AllStarCount.text = allstarcount;
 
         int iTotCount = 400;

@@ -136,7 +136,7 @@ public class Unit : MonoBehaviour
                 m_matList[i].SetColor("_Color", m_ColorAttack);
             }
 
-            for (int i = 0; i < m_Trail.materials.Length; ++i)
+            for (int i = 0; m_Trail != null && i < m_Trail.materials.Length; ++i)
             {
                 m_Trail.materials[i].SetColor("_Color", m_ColorAttack);
             }
@@ -148,7 +148,7 @@ public class Unit : MonoBehaviour
                 m_matList[i].SetColor("_Color", m_ColorNormal);
             }
 
-            for (int i = 0; i < m_Trail.materials.Length; ++i)
+            for (int i = 0; m_Trail != null && i < m_Trail.materials.Length; ++i)
             {
                 m_Trail.materials[i].SetColor("_Color", m_ColorNormal);
             }

@@ -110,6 +110,9 @@ public class UnitListItem : MonoBehaviour {
 
   void OnEnable()
   {
+    // A disable stopped any run animation, so a click may start one again.
+    m_AnimationEvent = null;
+
     // Skips items that Init has not set up yet.
     if (m_UnitType == 0 || m_block == null || m_MeshList == null)
     {

@@ -78,6 +78,16 @@ public class JobTests
         Assert.Equal(120, saved.m_MaxScore);
         Assert.Equal(2, saved.m_MaxStage);
         Assert.Contains("m_CurStageLabel \"STAGE 2\"", game.Run("send GameManger GameNextStart\nframes 2\nshow m_CurStage"));
+
+        Game last = new Game();
+        UnitData data = new UnitData();
+        data.m_MaxStage = 400;
+        last.Save(data);
+        last.Map(400, 35, i => Game.Ring(true));
+        last.Start();
+        Assert.Contains("Analytics GameClear_400", last.Run("frames 1200"));
+        Assert.Contains("m_CurStageLabel \"STAGE 400\"", last.Run("send GameManger GameNextStart\nframes 2\nshow m_CurStage"));
+        Assert.NotEqual("", last.Run("show m_StageItemPage"));
     }
 
     [Fact]
@@ -108,7 +118,7 @@ public class JobTests
         var items = game.All("StageItem");
         Assert.Equal(400, items.Count);
         string first = game.Run("show m_AllStarCount\nshow StageItem(Clone)#2");
-        Assert.Contains("m_AllStarCount \"0 / 2\"", first);
+        Assert.Contains("m_AllStarCount \"2 / 1200\"", first);
         Assert.Contains("m_StageOn sprite stage_open", first);
         Assert.Contains("m_SfxNextObj sprite next", first);
         Assert.True(items[2].m_StageOff.activeSelf);
