@@ -25,6 +25,7 @@ public class AdMobManager : MonoBehaviour
         if (banner1 != null)
         {
             _BannerShow = true;
+            banner1.Show();
         }
     }
     //룰렛광고 
@@ -33,6 +34,7 @@ public class AdMobManager : MonoBehaviour
         if (banner1 != null)
         {
             _BannerShow = true;
+            banner1.Show();
         }
     }
     public bool BannerHide()

@@ -368,6 +368,13 @@ public class GPSManager : MonoBehaviour {
 				{
                     StartCoroutine(UpdateConnectStar(SaveDataManager.m_UnitData.m_SaveStar));
                 }
+
+				// A leaderboard asked for while disconnected is shown now.
+				if (m_EventType == GPSEvent.eShowLeaderBoard)
+				{
+					m_EventType = GPSEvent.eNone;
+					OnShowLeaderBoard();
+				}
             }
 			
 			// m_GoogleLogin follows the last connection result, 1 on success and 0 on failure, and
@@ -393,6 +400,8 @@ public class GPSManager : MonoBehaviour {
 	
 	void OnScoreSubmited(GP_LeaderboardResult result)
 	{
+		// Each submit reports here, so the reload handler is kept subscribed once.
+		GooglePlayManager.ActionLeaderboardsLoaded -= OnLeaderBoardsLoaded2;
 		GooglePlayManager.ActionLeaderboardsLoaded += OnLeaderBoardsLoaded2;
 		GooglePlayManager.Instance.LoadLeaderBoards ();
 	}
@@ -428,6 +437,7 @@ public class GPSManager : MonoBehaviour {
 	void OnPendingGiftsDetected(List<GPGameRequest> gifts) 
 	{
 		AndroidDialog dialog = AndroidDialog.Create("Pending Gifts Detected", "You got few gifts from your friends, do you whant to take a look?");
+		dialog.ActionComplete += OnPromtGiftDialogClose;
 	}
 	
 	void OnPromtGiftDialogClose(AndroidDialogResult res) 
@@ -456,6 +466,7 @@ public class GPSManager : MonoBehaviour {
 		}
 		
 		AndroidDialog dialog = AndroidDialog.Create("Accounts Loaded", msg, "Sign With Fitst one", "Do Nothing");
+		dialog.ActionComplete += SighDialogComplete;
 	}
 	
 	void SighDialogComplete(AndroidDialogResult res) 

@@ -41,6 +41,9 @@ public class GamelistItem : MonoBehaviour
 
 	void OnClick()
 	{
-		Application.OpenURL(string.Format(AND_URL, m_Data.andUrl));
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+			Application.OpenURL(string.Format(IOS_URL, m_Data.iosUrl));
+		else
+			Application.OpenURL(string.Format(AND_URL, m_Data.andUrl));
 	}
 }

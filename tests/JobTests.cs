@@ -263,6 +263,7 @@ public class JobTests
         Assert.Contains("Ad banner shown", started);
         Assert.Contains("HandleOnRewardedVideoLoaded", started);
         Assert.True(game.Static("GoogleMobileAd", "IsInterstitialReady"));
+        Assert.Contains("Ad banner shown", game.Run("send AdMobManager BannerHide\nsend AdMobManager BannerShow"));
     }
 
     [Fact]

@@ -231,6 +231,9 @@ public class AndroidMessage
 
 public class AndroidDialog
 {
+    // No one answers a dialog here, so it never completes.
+    public Action<AndroidDialogResult> ActionComplete;
+
     public static AndroidDialog Create(string title, string message) { return Create(title, message, "Yes", "No"); }
 
     public static AndroidDialog Create(string title, string message, string yes, string no)
