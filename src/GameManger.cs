@@ -114,9 +114,9 @@ public class GameManger : MonoBehaviour
             string szValue = d["index"].ToString();
 
             // Each StageLevel row holds eight group weights, read from columns group1 to group8.
-            int[] arlevel = new int[8];
+            int[] arlevel = new int[Global.MAP_GROUP_MAX];
 
-            for (int lv = 1; lv <= 8; lv++)
+            for (int lv = 1; lv <= Global.MAP_GROUP_MAX; lv++)
             {
                 string szKey = string.Format("group{0}", lv);
                 szValue = d[szKey].ToString();
@@ -203,9 +203,9 @@ public class GameManger : MonoBehaviour
         SetInitUser(unitindex, data.obj);
 
         // Stages above 400 are clamped to 400 and saved.
-        if (400 < Global.Instance.m_SelectStage)
+        if (Global.MAX_STAGE < Global.Instance.m_SelectStage)
         {
-            Global.Instance.m_SelectStage = 400;
+            Global.Instance.m_SelectStage = Global.MAX_STAGE;
             SaveDataManager.Instance().SetStage(Global.Instance.m_SelectStage);
             StageStartManager.Instance().ShowStageitem();
             SaveDataManager.Instance().SaveData();
@@ -295,7 +295,7 @@ public class GameManger : MonoBehaviour
     public void GameNextStart()
     {
         // Checked before the restart, which moves a cleared stage on to the next one.
-        if (Global.Instance.m_SelectStage == 400)
+        if (Global.Instance.m_SelectStage == Global.MAX_STAGE)
         {
             Global.Instance.isClearStage = false;
             StageStartManager.Instance().ShowStageitem();
@@ -372,7 +372,7 @@ public class GameManger : MonoBehaviour
         Global.Instance.isClearStage = true;
 
         // Saved progress is capped at stage 400.
-        if (Global.Instance.m_SelectStage < 400)
+        if (Global.Instance.m_SelectStage < Global.MAX_STAGE)
         {
             SaveDataManager.Instance().SetStage(Global.Instance.m_SelectStage + 1);
         }
@@ -883,12 +883,12 @@ public class GameManger : MonoBehaviour
             m_StateBestScore = (int)(m_StageLineCount * m_StageNo * Global.Instance.ClearReward[2, 0]);
             m_MapGroupDataBase.Clear();
             m_MapGroupData.Clear();
-            if (m_StageNo <= 400)
+            if (m_StageNo <= Global.MAX_STAGE)
             {
                 // Every five stages share one StageLevel row. Stages 1 to 5 map to row 0 and 6 to
                 // 10 map to row 1, so the table needs 80 rows to cover stage 400.
                 int sel = (m_StageNo / 5) + ((m_StageNo % 5) == 0 ? -1 : 0);
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < Global.MAP_GROUP_MAX; i++)
                 {
                     // Each group column holds a weight. For example, counts {0,2,1,...} put group
                     // 2 in twice and group 3 once, and rings are drawn from that pool without

@@ -120,8 +120,8 @@ public class MapEditManager : MonoBehaviour
             var dic = data2[i];
             str = dic["index"].ToString();
 
-            int[] iArr = new int[8];
-            for (int j = 1; j <= 8; ++j)
+            int[] iArr = new int[Global.MAP_GROUP_MAX];
+            for (int j = 1; j <= Global.MAP_GROUP_MAX; ++j)
             {
                 var groupStr = string.Format("group{0}", j);
                 str = dic[groupStr].ToString();
@@ -252,12 +252,12 @@ public class MapEditManager : MonoBehaviour
         // Only stages up to 400 use level groups. Stage 5 maps to level row 0, stage 6 to row 1
         // and stage 10 to row 1. Each group's count adds that many entries of its 1-based group
         // number.
-        if (m_StageNo <= 400)
+        if (m_StageNo <= Global.MAX_STAGE)
         {
             int levelIndex = m_StageNo / 5;
             if (m_StageNo % 5 == 0)
                 levelIndex -= 1;    //5,10,15...의 경우 -1
-            for (int i = 0; i < 8; ++i)
+            for (int i = 0; i < Global.MAP_GROUP_MAX; ++i)
             {
                 var enumData = m_MapLevelData[levelIndex][i];
                 if (enumData != 0)
@@ -703,7 +703,7 @@ public class MapEditManager : MonoBehaviour
             else
             {
                 // Escape toggles a batch load-and-save of stages 260..400.
-                SaveTest(260, 400);
+                SaveTest(260, Global.MAX_STAGE);
             }
 
             isTestSave = !isTestSave;

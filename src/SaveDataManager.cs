@@ -216,7 +216,7 @@ public class SaveDataManager : MonoBehaviour
 
     public void SetStage(int stage)
 	{
-		if (m_UnitData.m_MaxStage < stage || 400 < m_UnitData.m_MaxStage)
+		if (m_UnitData.m_MaxStage < stage || Global.MAX_STAGE < m_UnitData.m_MaxStage)
         {
 			m_UnitData.m_MaxStage = stage;
             GPSManager.Instance().UpdateStage(m_UnitData.m_MaxStage);
@@ -255,7 +255,7 @@ public class SaveDataManager : MonoBehaviour
 			// at 400.
 			if( _stage == m_UnitData.m_MaxStage)
 			{
-				if( _stage < 400 )
+				if( _stage < Global.MAX_STAGE )
 				{
 					m_UnitData.m_MaxStage = _stage + 1;
 					m_UnitData.m_Stage.Add( m_UnitData.m_MaxStage, 0 );

@@ -52,7 +52,7 @@ public class StageStartManager : MonoBehaviour
         string allstarcount = string.Format("{0} / {1}", SaveDataManager.m_UnitData.m_SaveStar, Global.MAX_STAGE * 3);
         m_AllStarCount.text = allstarcount;
 
-        int iTotCount = 400;
+        int iTotCount = Global.MAX_STAGE;
 
         if( m_StageList.Count == 0 )
         {
