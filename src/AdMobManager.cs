@@ -71,8 +71,7 @@ public class AdMobManager : MonoBehaviour
         Debug.Log("HandleOnRewardedVideoAdClosed");
         if (GameManger.Instance().m_isRewardAdsPlay == true)
         {
-            long m_UnixTime = System.DateTime.Now.AddMinutes(5).Ticks;
-            SaveDataManager.m_UnitData.m_MainAdsShowResetTime = m_UnixTime;
+            SaveDataManager.m_UnitData.m_MainAdsShowResetTime = System.DateTime.Now.AddMinutes(Global.REWARD_ADS_RESET_TIME).Ticks;
             SaveDataManager.Instance().SaveData();
         }
         GameManger.Instance().m_isRewardAdsPlay = false;
@@ -190,9 +189,8 @@ public class AdMobManager : MonoBehaviour
 
         if (GameManger.Instance().m_isRewardAdsPlay == true)
         {
-            SaveDataManager.m_UnitData.AddGold(5);
-            long m_UnixTime = System.DateTime.Now.AddMinutes(5).Ticks;
-            SaveDataManager.m_UnitData.m_MainAdsShowResetTime = m_UnixTime;
+            SaveDataManager.m_UnitData.AddGold(Global.REWARD_ADS_CANDY);
+            SaveDataManager.m_UnitData.m_MainAdsShowResetTime = System.DateTime.Now.AddMinutes(Global.REWARD_ADS_RESET_TIME).Ticks;
             SaveDataManager.Instance().SaveData();
         }
         else

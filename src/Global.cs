@@ -31,8 +31,7 @@ public class Global
 	public bool NoAds;
 	public const int REWARD_ADS_CANDY = 5;
 	/// <summary>
-	/// The name says minutes, but the shown code never converts or reads this value, so its unit is
-	/// not fixed here.
+	/// Minutes until the rewarded ad can be watched again.
 	/// </summary>
 	public const float REWARD_ADS_RESET_TIME = 5f;	// 5분
 
