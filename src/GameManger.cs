@@ -772,7 +772,7 @@ public class GameManger : MonoBehaviour
                 if (zero > 1.0f) zero = 1.0f;
 
                 float backH = 0.5f - (zero / 2.0f);
-                Vector3 hsl = FN.HSLToRGB(new Vector3(backH, 0.7450980f, 0.6f));
+                Vector3 rgb = FN.HSLToRGB(new Vector3(backH, 0.7450980f, 0.6f));
             }
         }
     }
@@ -905,54 +905,54 @@ public class GameManger : MonoBehaviour
                 }
             }
 
-            float m_line = 0f;
-            Vector3 m_phsl = Vector3.zero;
+            float hue = 0f;
+            Vector3 rgb = Vector3.zero;
 
             // 라인 색상 설정
-            m_line = (UnityEngine.Random.Range(0, 360) / 360.0f);
+            hue = (UnityEngine.Random.Range(0, 360) / 360.0f);
             float fangle = UnityEngine.Random.Range(0.6f, 0.6f);
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, fangle, 0.4f));
-            m_ColorMine = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, fangle - 0.2f, 0.4f));
-            m_ColorInMine = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
+            rgb = FN.HSLToRGB(new Vector3(hue, fangle, 0.4f));
+            m_ColorMine = new Color(rgb.x, rgb.y, rgb.z);
+            rgb = FN.HSLToRGB(new Vector3(hue, fangle - 0.2f, 0.4f));
+            m_ColorInMine = new Color(rgb.x, rgb.y, rgb.z);
 
             // 공격모드로 팔때 라인 색상 설정
-            m_line = 0.05f;
+            hue = 0.05f;
             fangle = UnityEngine.Random.Range(0.35f, 0.4f);
-            m_line = UnityEngine.Random.Range(0.05f, 0.15f);
-            if (m_line > 1.0f)
-                m_line = m_line - 1.0f;
-            m_phsl = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.02f), fangle, 0.5f));
-            m_ColorAttack = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
+            hue = UnityEngine.Random.Range(0.05f, 0.15f);
+            if (hue > 1.0f)
+                hue = hue - 1.0f;
+            rgb = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.02f), fangle, 0.5f));
+            m_ColorAttack = new Color(rgb.x, rgb.y, rgb.z);
 
             // 배경 색
             fangle = UnityEngine.Random.Range(0.3f, 0.4f);
-            m_line = (UnityEngine.Random.Range(0, 360) / 360.0f);
-            if (m_line > 1.0f)
-                m_line = m_line - 1.0f;
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, 0.1f, 0.45f));
-            m_ColorBlock = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, 0.2f, 0.45f));
-            m_ColorInBlock = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
+            hue = (UnityEngine.Random.Range(0, 360) / 360.0f);
+            if (hue > 1.0f)
+                hue = hue - 1.0f;
+            rgb = FN.HSLToRGB(new Vector3(hue, 0.1f, 0.45f));
+            m_ColorBlock = new Color(rgb.x, rgb.y, rgb.z);
+            rgb = FN.HSLToRGB(new Vector3(hue, 0.2f, 0.45f));
+            m_ColorInBlock = new Color(rgb.x, rgb.y, rgb.z);
 
             // 유닛 색
             m_ColorUnit = new Color(230.0f / 255.0f, 190.0f / 255.0f, 161.0f / 255.0f);
 
             // 결승점 색
             fangle = UnityEngine.Random.Range(0.35f, 0.45f);
-            m_line = m_line + UnityEngine.Random.Range(0.05f, 0.1f);
-            if (m_line > 1.0f)
-                m_line = m_line - 1.0f;
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, fangle, 0.5f));
-            m_ColorClear = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
-            m_phsl = FN.HSLToRGB(new Vector3(m_line, 0.1f, 0.5f));
-            m_ColorInClear = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
+            hue = hue + UnityEngine.Random.Range(0.05f, 0.1f);
+            if (hue > 1.0f)
+                hue = hue - 1.0f;
+            rgb = FN.HSLToRGB(new Vector3(hue, fangle, 0.5f));
+            m_ColorClear = new Color(rgb.x, rgb.y, rgb.z);
+            rgb = FN.HSLToRGB(new Vector3(hue, 0.1f, 0.5f));
+            m_ColorInClear = new Color(rgb.x, rgb.y, rgb.z);
 
             // 실린더 배경
-            m_phsl = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.99f), 0.15f, 0.5f));
-            Color backcolor = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
-            m_phsl = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.99f), 0.15f, 0.5f));
-            backcolor = new Color(m_phsl.x, m_phsl.y, m_phsl.z);
+            rgb = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.99f), 0.15f, 0.5f));
+            Color backcolor = new Color(rgb.x, rgb.y, rgb.z);
+            rgb = FN.HSLToRGB(new Vector3(UnityEngine.Random.Range(0.0f, 0.99f), 0.15f, 0.5f));
+            backcolor = new Color(rgb.x, rgb.y, rgb.z);
 
             MeshRenderer[] renders = m_CylinderObj.GetComponentsInChildren<MeshRenderer>();
             for (int i = 0; i < renders.Length; i++)
@@ -1211,10 +1211,10 @@ public class GameManger : MonoBehaviour
             m_MapGroupData = new List<int>(m_MapGroupDataBase);
         }
 
-        int _list = UnityEngine.Random.Range(0, m_MapGroupData.Count);
+        int randIndex = UnityEngine.Random.Range(0, m_MapGroupData.Count);
         // Table groups are numbered from 1, while addList groups start at 0.
-        int retIdx = m_MapGroupData[_list] - 1;
-        m_MapGroupData.RemoveAt(_list);
+        int retIdx = m_MapGroupData[randIndex] - 1;
+        m_MapGroupData.RemoveAt(randIndex);
 
         return retIdx;
     }
@@ -1327,7 +1327,7 @@ public class GameManger : MonoBehaviour
             m_MapDataSelct = UnityEngine.Random.RandomRange(70, 80);
         }
 
-        int array = 0;
+        int offset = 0;
 
         if (init == true)
         {
@@ -1349,11 +1349,11 @@ public class GameManger : MonoBehaviour
         {
             // Rotates the layout by m_LineCount % 7 slots so repeated rows don't line up. For
             // example, with m_LineCount 9 the offset is 2, and slot 0 takes column 2.
-            array = m_LineCount % 7;
+            offset = m_LineCount % 7;
 
             for (int i = 0; i < 10; i++)
             {
-                int idx = (i + array) % 10;
+                int idx = (i + offset) % 10;
                 data[i] = m_Mapdata[m_MapDataSelct][idx];
             }
         }

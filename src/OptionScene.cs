@@ -361,10 +361,10 @@ public class OptionScene : MonoBehaviour
 			// MAX_UNIT (16).
 			int index = UnityEngine.Random.Range(0, Global.MAX_UNIT) + 1;
 
-			STRUCT_UNITDATA dInfoSTRUCT_UNITDATA = new STRUCT_UNITDATA();
-			DataManager.Inst().GetUnitData(index , ref dInfoSTRUCT_UNITDATA);
+			STRUCT_UNITDATA data = new STRUCT_UNITDATA();
+			DataManager.Inst().GetUnitData(index , ref data);
 		
-			GameObject obj = ResourcesManager.Load(string.Format("unit/{0}", dInfoSTRUCT_UNITDATA.obj));
+			GameObject obj = ResourcesManager.Load(string.Format("unit/{0}", data.obj));
 			m_StartLoadingObj = FN.CreateGameObject(m_StartCharRoot.transform, obj, new Vector3(0f, 0f, 0f), Vector3.zero, false);
 
 			Unit _unit = m_StartLoadingObj.GetComponent<Unit>();
@@ -383,7 +383,7 @@ public class OptionScene : MonoBehaviour
 
 			m_StartLoadingObj.SetActive (true);
 
-			m_StartCharName.key = dInfoSTRUCT_UNITDATA.obj;
+			m_StartCharName.key = data.obj;
 			// Changing the key alone does not relabel the text, so OnLocalize is sent to refresh
 			// it.
 			m_StartCharName.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);

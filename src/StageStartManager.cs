@@ -85,9 +85,9 @@ public class StageStartManager : MonoBehaviour
         }
 
 
-        UIScrollView m_StageItemScrollView = m_StagePanel.GetComponent<UIScrollView>();
-        if (m_StageItemScrollView != null)
-            m_StageItemScrollView.ResetPosition();
+        UIScrollView scrollView = m_StagePanel.GetComponent<UIScrollView>();
+        if (scrollView != null)
+            scrollView.ResetPosition();
 
         
         if (m_StageItemScrollBar == null)

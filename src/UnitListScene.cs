@@ -48,7 +48,7 @@ public class UnitListScene : MonoBehaviour
                 // to stay numeric.
                 unitItem.name = string.Format("{0}", temp.Key);
                 unitItem.SetActive(true);
-                UnitListItem test = unitItem.GetComponent<UnitListItem>();
+                UnitListItem listItem = unitItem.GetComponent<UnitListItem>();
 
                 GameObject unitobj = ResourcesManager.Load(string.Format("unit/{0}",tdLocUnit.obj));
                 GameObject unitInfo = FN.CreateGameObject(unitItem.transform, unitobj, new Vector3(0f, 0f, 0f), Vector3.zero);
@@ -61,8 +61,8 @@ public class UnitListScene : MonoBehaviour
                 unit.SetTimeScale(1f);
                 unitInfo.SetActive(true);
 
-                m_UnitList.Add(unitItem, test);
-                test.Init(temp.Key, unitInfo);
+                m_UnitList.Add(unitItem, listItem);
+                listItem.Init(temp.Key, unitInfo);
 
                 // Remembers the saved selection so Update can centre on it at start.
                 if (SaveDataManager.m_UnitData.m_SelectUnit == temp.Key)
