@@ -308,7 +308,7 @@ public class GPSManager : MonoBehaviour {
 		
 		// Records the last submitted total so the reconnect check below only resubmits when the
 		// saved star count has grown past it.
-		SaveDataManager.m_UnitData.m_RankingStar = (int)score;
+		SaveDataManager.m_UnitData.m_RankingStar = score;
     }
     
 	void OnLeaderBoardsLoaded2(GooglePlayResult result)

@@ -225,7 +225,7 @@ public class GameManger : MonoBehaviour
     {
         // Best score is derived from the top star threshold. It is 0 until a stage is loaded, and
         // float division then gives infinity, which is clamped to 1.
-        float y = (float)m_GameScore / (float)m_StateBestScore;
+        float y = (float)m_GameScore / m_StateBestScore;
         if (y > 1.0f)
             y = 1.0f;
         m_GamePlayPointBar.value = y;
@@ -354,7 +354,7 @@ public class GameManger : MonoBehaviour
 
         // Ticks are 100 ns, so dividing by 10^7 gives whole seconds (integer division before the
         // float conversion).
-        float time = (System.DateTime.Now.Ticks - Global.Instance.StageStartTime) / 10000000L; ;
+        float time = (System.DateTime.Now.Ticks - Global.Instance.StageStartTime) / 10000000L;
         UserLogDataManager.Instance().SaveClearLog(Global.Instance.m_SelectStage, time, m_GameScore);
 
         m_StageClearLabel.text = string.Format("Level {0} Clear", m_StageNo);
@@ -379,11 +379,10 @@ public class GameManger : MonoBehaviour
 
         SaveDataManager.Instance().SaveData();
 
-        int nlashstep = (int)m_BitBlockHeight;
         string eventname = string.Format("GameClear_{0}", m_StageNo);
         Dictionary<string, object> param = new Dictionary<string, object>();
         param.Add("stage", m_StageNo);
-        param.Add("line", nlashstep);
+        param.Add("line", (int)m_BitBlockHeight);
         param.Add("point", m_GameScore);
         param.Add("nstar", GetStarCount());
         Analytics.CustomEvent(eventname, param);
@@ -420,11 +419,10 @@ public class GameManger : MonoBehaviour
             m_RelayTime = Time.time + m_RelayTimeCool;
         }
 
-        int nlinestep = (int)m_BitBlockHeight;
         string eventname = string.Format("GameOver_{0}", m_StageNo);
         Dictionary<string, object> param = new Dictionary<string, object>();
         param.Add("stage", m_StageNo);
-        param.Add("line", nlinestep);
+        param.Add("line", (int)m_BitBlockHeight);
         param.Add("point", m_GameScore);
         param.Add("nstar", GetStarCount());
         Analytics.CustomEvent(eventname, param);
@@ -436,7 +434,7 @@ public class GameManger : MonoBehaviour
     public UILabel m_PlayStage;
     public GameObject m_CurStage;
     public UILabel m_CurStageLabel;
-    public UnityEngine.Transform m_TransAddPoint;
+    public Transform m_TransAddPoint;
     public GameObject m_AddPointObj;
 
     public UILabel m_StageClearLabel;
@@ -557,7 +555,7 @@ public class GameManger : MonoBehaviour
         {
             if (item.Key != unitidx)
             {
-                item.Value.gameObject.SetActive(false); ;
+                item.Value.gameObject.SetActive(false);
             }
         }
 
@@ -590,7 +588,7 @@ public class GameManger : MonoBehaviour
         {
             if (item.Key != unitidx)
             {
-                item.Value.gameObject.SetActive(false); ;
+                item.Value.gameObject.SetActive(false);
             }
         }
 
@@ -657,7 +655,7 @@ public class GameManger : MonoBehaviour
             Global.Instance.ResetLineIdx = line;
 
             // Line 0 is rebuilt as a start ring.
-            bool init = (line == 0 ? true : false);
+            bool init = line == 0;
             addList(init, zline, group);
 
         }
@@ -827,7 +825,7 @@ public class GameManger : MonoBehaviour
         }
 
         // A drag across the full screen width turns the tower 360 degrees.
-        float dir = (delta.x / (float)Screen.width) * 360.0f;
+        float dir = (delta.x / Screen.width) * 360.0f;
         m_TransPillar.localEulerAngles += new Vector3(0.0f, -dir, 0.0f);
     }
 
@@ -848,7 +846,7 @@ public class GameManger : MonoBehaviour
         // and integer division place it on a multiple of 7, truncated toward zero.
         int p = (int)Mathf.Floor(m_TransUnit.localPosition.y);
         p = p / (int)LINST_DIST;
-        float pp = (float)p * LINST_DIST;
+        float pp = p * LINST_DIST;
         addList(true, pp);
         addList(false, (pp - LINST_DIST));
         addList(false, (pp - (LINST_DIST * 2)));
@@ -1229,8 +1227,8 @@ public class GameManger : MonoBehaviour
     List<int[]> m_MapLevelData;
     int m_MapDataSelct;
     
-    public System.Collections.Generic.Dictionary<float, LineData> m_PillarList;
-    public System.Collections.Generic.Dictionary<GameObject, LineData> m_LineDataList = new Dictionary<GameObject, LineData>();
+    public Dictionary<float, LineData> m_PillarList;
+    public Dictionary<GameObject, LineData> m_LineDataList = new Dictionary<GameObject, LineData>();
 
 
     public Transform m_TransPillar;

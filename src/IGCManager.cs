@@ -70,7 +70,7 @@ public class IGCManager : MonoBehaviour
         SaveDataManager.m_UnitData.m_RankingStar = _point;
         // The handler removes itself on completion, so each report adds exactly one subscription.
         GameCenterManager.OnScoreSubmitted += OnScoreSubmitted;
-        GameCenterManager.ReportScore((long)_point, leaderboardId, 0);
+        GameCenterManager.ReportScore(_point, leaderboardId, 0);
     }
 	private void OnScoreSubmitted(Result result)
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using  Newtonsoft.Json;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Holds one stage layout as line number to block row; m_BlockMap is the last loaded or saved state
@@ -110,7 +110,7 @@ public class LoadMapData : MonoBehaviour
 
             nFileName = string.Format("Map/{0}{1}", Global.Instance.MapSaveFileName, m_nCurStage);
 
-            TextAsset TextMap = (TextAsset)Resources.Load(nFileName, typeof(TextAsset)) as TextAsset;
+            TextAsset TextMap = (TextAsset)Resources.Load(nFileName, typeof(TextAsset));
             if (TextMap == null)
             {
                 return;
@@ -256,9 +256,7 @@ public class LoadMapData : MonoBehaviour
 
 
         // 파일 생성
-        object table = m_SaveBlockMap;
-
-        string strJson = Newtonsoft.Json.JsonConvert.SerializeObject(table);
+        string strJson = JsonConvert.SerializeObject(m_SaveBlockMap);
 
         string strDataFilePath;
 

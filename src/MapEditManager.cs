@@ -164,8 +164,7 @@ public class MapEditManager : MonoBehaviour
         InitGame();
 
         CheckBlankLine();
-        var retStr = string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
-        return retStr;
+        return string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
     }
 
     /// <summary>
@@ -270,7 +269,7 @@ public class MapEditManager : MonoBehaviour
             }
         }
 
-        float bgBalance = (float)UnityEngine.Random.Range(0, 360) / 360f;
+        float bgBalance = UnityEngine.Random.Range(0, 360) / 360f;
         float boosterProb = UnityEngine.Random.Range(0.6f, 0.6f);
 
         m_TransMainCamera.localPosition = new Vector3(0, 9, 20);
@@ -340,7 +339,7 @@ public class MapEditManager : MonoBehaviour
         };
         int iSelect = 0;
         m_MapDataSelct = 0;
-        System.Collections.Generic.List<int> ablelist = new System.Collections.Generic.List<int>();
+        List<int> ablelist = new List<int>();
 
         // Without level groups, the weights for groups 0..7 are 5, 5, 10, 20, 15, 15, 15, 15
         // percent.
@@ -600,8 +599,7 @@ public class MapEditManager : MonoBehaviour
         }
 
         ResetLine(line, 0);
-        var retStr = string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
-        return retStr;
+        return string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
     }
 
     /// <summary>
@@ -610,12 +608,10 @@ public class MapEditManager : MonoBehaviour
     /// </summary>
     public string ResetLine(int line, int group)
     {
-        var retStr = string.Empty;
         if (m_StageLineCount <= line || line < 0)
         {
             CheckBlankLine();
-            retStr = string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
-            return retStr;
+            return string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
         }
 
         float linePos = -LINST_DIST * line;
@@ -631,13 +627,12 @@ public class MapEditManager : MonoBehaviour
                 m_Loadmap.m_SaveBlockMap.Remove(line);
             }
             Global.Instance.ResetLineIdx = line;
-            var checkInit = line == 0 ? true : false;
+            var checkInit = line == 0;
             addList(checkInit, linePos, group);
         }
 
         CheckBlankLine();
-        retStr = string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
-        return retStr;
+        return string.Format("{0}_{1}", m_strBlankLine, m_strBlankObstacleLine);
     }
 
     public string Clear()

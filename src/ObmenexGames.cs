@@ -35,7 +35,7 @@ public class ObmenexGames : MonoBehaviour
 
 		for (var i = 0; i < tableList.Count; i++)
 		{
-			Dictionary<string, object> dic = (Dictionary<string, object>)tableList[i];
+			Dictionary<string, object> dic = tableList[i];
 			Global.OBMENEX_GAMES_DATA DataInfo = new Global.OBMENEX_GAMES_DATA();
 
 			string temp = dic["android"].ToString();

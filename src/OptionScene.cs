@@ -180,11 +180,11 @@ public class OptionScene : MonoBehaviour
 	{
 		if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
 		{
-			m_GoogleLabel.text = string.Format("Google Logout");
+			m_GoogleLabel.text = "Google Logout";
 		}
 		else
 		{
-			m_GoogleLabel.text = string.Format("Google Login");
+			m_GoogleLabel.text = "Google Login";
 		}
 	}
 

@@ -28,19 +28,19 @@ public class Unit : MonoBehaviour
         // Each renderer gets its own material copies, so colour changes here never reach shared
         // materials or other units.
         m_matList = new List<Material>();
-        MeshRenderer[] tempList = this.gameObject.GetComponentsInChildren<MeshRenderer>();
+        MeshRenderer[] renderers = this.gameObject.GetComponentsInChildren<MeshRenderer>();
 
-        for (int i = 0; i < tempList.Length; ++i)
+        for (int i = 0; i < renderers.Length; ++i)
         {
-            Material[] newMat = new Material[tempList[i].materials.Length];
+            Material[] newMat = new Material[renderers[i].materials.Length];
 
-            for (int j = 0; j < tempList[i].materials.Length; ++j)
+            for (int j = 0; j < renderers[i].materials.Length; ++j)
             {
-                newMat[j] = new Material(tempList[i].materials[j]);
+                newMat[j] = new Material(renderers[i].materials[j]);
                 m_matList.Add(newMat[j]);
             }
 
-            tempList[i].materials = newMat;
+            renderers[i].materials = newMat;
         }
 
 
@@ -103,7 +103,7 @@ public class Unit : MonoBehaviour
         // Only the first contact point is passed on.
         GameManger.Instance().UnitBlockHit(coll.gameObject, coll.contacts[0].point);
 
-        var x = m_SpineAnimation.state.SetAnimation(0, "Runing", false);
+        m_SpineAnimation.state.SetAnimation(0, "Runing", false);
         m_SpineAnimation.state.AddAnimation(0, "Idle", true, 0f);
     }
 

@@ -76,8 +76,7 @@ public class UnitListItem : MonoBehaviour {
 	public void Init (int type, GameObject obj) {
     m_UnitType = type;
 
-    Renderer[] tempList = this.GetComponentsInChildren<Renderer>();
-    _renderers = tempList;
+    _renderers = this.GetComponentsInChildren<Renderer>();
 
     m_block = new MaterialPropertyBlock();
 
