@@ -106,8 +106,8 @@ public class UserLogDataManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Replaces the in-memory log with the file contents. A missing or short file or a failed checksum
-    /// leaves the log empty.
+    /// Replaces the in-memory log with the file contents. A missing or short file or a failed
+    /// checksum leaves the log empty.
     /// </summary>
     public void LoadDataFile()
     {
